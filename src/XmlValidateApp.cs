@@ -57,8 +57,8 @@ namespace Shell.NET.XmlValidate
       DirectoryScanner ds = new DirectoryScanner(m_opttail);
       foreach (string fname in ds.FileNames)
         {
-        // The header depends on the number of patterns, not on the number of matched files.
-        if (m_opttail.Length > 1)
+        // The header names each file when more than one file is matched.
+        if (ds.FileNames.Length > 1)
           {
           StdOut.WriteLine("===> {0} <===", FileLib.RelativeName(fname));
           }
