@@ -7,10 +7,11 @@ namespace LR.IO
   // Finds the files that path patterns match; only the last part of a pattern may hold * and ?.
   public class DirectoryScanner
   {
-  private List<string> m_files = new List<string>();
+  private string[] m_files;
 
   public DirectoryScanner(string[] patterns)
     {
+    List<string> found = new List<string>();
     EnumerationOptions options = new EnumerationOptions();
     options.MatchType        = MatchType.Simple;
     options.AttributesToSkip = 0;
@@ -21,14 +22,15 @@ namespace LR.IO
       Array.Sort(files, StringComparer.Ordinal);
       foreach (string fname in files)
         {
-        m_files.Add(Path.GetFullPath(fname));
+        found.Add(Path.GetFullPath(fname));
         }
       }
+    m_files = found.ToArray();
     }
 
   public string[] FileNames
     {
-    get { return m_files.ToArray(); }
+    get { return m_files; }
     }
   }
 }
