@@ -104,7 +104,7 @@ namespace Shell.NET.XmlValidate
         StdOut.WriteLine("  Line    : {0}", ex.LineNumber);
         StdOut.WriteLine("  Position: {0}", ex.LinePosition);
         StdOut.WriteLine("");
-        StdOut.WriteLine("Reader position:", ex.Message);
+        StdOut.WriteLine("Reader position:");
         StdOut.WriteLine("  Line    : {0}", tr.LineNumber);
         StdOut.WriteLine("  Position: {0}", tr.LinePosition);
         StdOut.WriteLine("");
@@ -124,7 +124,7 @@ namespace Shell.NET.XmlValidate
                                  ValidationEventArgs e)
     {
     m_error++;
-    StdOut.WriteLine("Validation error : {1}", m_error, e.Message);
+    StdOut.WriteLine("Validation error : {0}", e.Message);
     }
 
   private string GetTargetNamespace(string source)
