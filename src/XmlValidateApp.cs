@@ -26,7 +26,7 @@ namespace Shell.NET.XmlValidate
   protected App() : base()
     {
     AddCmdLineOption("schema", 's', true, false, "", "-s schema",
-      "name of the dtd, xdr, or xsd schema to validate against.");
+      "name of the xsd schema to validate against.");
     }
 
   protected override string[] UsageLines
@@ -109,6 +109,7 @@ namespace Shell.NET.XmlValidate
         StdOut.WriteLine("  Position: {0}", tr.LinePosition);
         StdOut.WriteLine("");
         }
+    r.Close();
 
     if (m_error == 0)
       {

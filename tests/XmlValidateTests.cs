@@ -77,9 +77,12 @@ public class XmlValidateTests
     }
 
   [Fact]
-  public void UnknownOptionValidatesNothing()
+  public void UnknownOptionShowsUsageAndValidatesNothing()
     {
+    StringWriter error = new StringWriter();
+    Console.SetError(error);
     Assert.Equal("", Run("-x", "good.xml"));
     Assert.Equal(1, m_rc);
+    Assert.Contains("-s schema    name of the xsd schema to validate against.", error.ToString());
     }
 }
